@@ -104,6 +104,7 @@ namespace RainbowLibraryCE.Misc
     /// Receives the process and thread handles and ids written by CreateProcess; field order
     /// matches the native layout.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
     internal class ProcessInfo
     {
         public IntPtr hProcess = IntPtr.Zero;
