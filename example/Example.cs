@@ -36,9 +36,9 @@ public static class Example
         objSettings.SetDefaultSettings();
         objSettings.Name = strProgram;
         CAppSettingsManager<ExampleSettings> manager = new CAppSettingsManager<ExampleSettings>(strFileName);
-        manager.SaveSettings(strFileName, objSettings);
+        manager.SaveSettings(objSettings);
         Console.WriteLine("SaveSettings: wrote " + strFileName);
-        ExampleSettings objLoaded = manager.LoadSettings(strFileName);
+        ExampleSettings objLoaded = manager.LoadSettings();
         Console.WriteLine("LoadSettings: Version " + objLoaded.Version + ", Name " + objLoaded.Name);
 
         Console.WriteLine("GetDefaultApplication(" + args[1] + "): \"" + RegistryHelper.GetDefaultApplication(args[1]) + "\"");
