@@ -97,11 +97,16 @@ namespace RainbowLibraryCE.Misc
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
             // FileMode.Create truncates an existing file, so a failure during serialization can
-            // leave a partial or empty settings file. The stream is not closed if Serialize
-            // throws.
+            // leave a partial or empty settings file.
             Stream writer = File.Open(strFileName, FileMode.Create, FileAccess.Write);
-            serializer.Serialize(writer, objSettings);
-            writer.Close();
+            try
+            {
+                serializer.Serialize(writer, objSettings);
+            }
+            finally
+            {
+                writer.Close();
+            }
         }
 
         /// <summary>
@@ -124,17 +129,23 @@ namespace RainbowLibraryCE.Misc
             XmlSerializer serializer = new XmlSerializer(typeof(T));
             // Throws FileNotFoundException when the file is absent; no file is created here.
             Stream reader = File.Open(strFileName, FileMode.Open, FileAccess.Read);
-            XmlReaderSettings xmlSettings = new XmlReaderSettings();
-            // Rejects documents containing a DTD, so entity declarations in a settings file cause
-            // a load failure instead of being expanded.
-            xmlSettings.ProhibitDtd = true;
-            XmlReader xmlReader = XmlReader.Create(reader, xmlSettings);
-            T objSettings = (T)serializer.Deserialize(xmlReader);
-            // The reader is closed before the underlying stream; neither is closed if
-            // deserialization throws.
-            xmlReader.Close();
-            reader.Close();
-            return objSettings;
+            try
+            {
+                XmlReaderSettings xmlSettings = new XmlReaderSettings();
+                // Rejects documents containing a DTD, so entity declarations in a settings file cause
+                // a load failure instead of being expanded.
+                xmlSettings.ProhibitDtd = true;
+                XmlReader xmlReader = XmlReader.Create(reader, xmlSettings);
+                T objSettings = (T)serializer.Deserialize(xmlReader);
+                // The reader is closed before the underlying stream, which is closed even when
+                // deserialization throws.
+                xmlReader.Close();
+                return objSettings;
+            }
+            finally
+            {
+                reader.Close();
+            }
         }
     }
 

@@ -30,6 +30,7 @@ namespace RainbowLibraryCE.Misc
                 /// This thread will call the native method repeatedly, so that we can remain on,
                 /// even when the next function below returns.
                 System.Threading.Thread REFRESH_THREAD = new System.Threading.Thread(PokeDeviceToKeepAwake);
+                _refreshThread = REFRESH_THREAD;
                 // A background thread cannot keep the process alive when the application exits
                 // without calling EnableSuspend.
                 REFRESH_THREAD.IsBackground = true;
@@ -55,6 +56,9 @@ namespace RainbowLibraryCE.Misc
 
         private static int _suspendedRequestNumber = 0;
 
+        // The newest poking thread; an older one that wakes to find itself replaced ends.
+        private static System.Threading.Thread _refreshThread;
+
         public static int SuspendedRequestNumber 
         {
             get { return _suspendedRequestNumber; }
@@ -62,9 +66,9 @@ namespace RainbowLibraryCE.Misc
 
         private static void PokeDeviceToKeepAwake()
         {
-            // The loop ends once the counter drops to zero, so the thread's lifetime follows the
-            // counter instead of being stopped explicitly.
-            while (_suspendedRequestNumber > 0)
+            // The loop ends once the counter drops to zero or a later DisableSuspend has started a newer
+            // thread, so the thread's lifetime follows the counter instead of being stopped explicitly.
+            while (_suspendedRequestNumber > 0 && _refreshThread == System.Threading.Thread.CurrentThread)
             {
                 NativeMethods.SystemIdleTimerReset();
                 // Resets the idle timer every 10 seconds, which keeps the device awake only while

@@ -12,6 +12,8 @@ namespace RainbowLibraryCE.Misc
 		/// </summary>
 		public static string GetDefaultApplication(string strExtension)
 		{
+			if (""==strExtension)
+				return string.Empty;
 			if (strExtension.Substring(0,1).CompareTo(".")!=0)
 				strExtension = "." + strExtension;
 			RegistryKey rk;
@@ -21,10 +23,13 @@ namespace RainbowLibraryCE.Misc
 			if (rk!=null)
 			{
 				strAppKey = Convert.ToString(rk.GetValue(""));
-				rk = Registry.ClassesRoot.OpenSubKey(strAppKey + "\\Shell\\Open\\Command");
+				rk.Close();
+				// An extension with no class has no open command to look up.
+				rk = (""==strAppKey) ? null : Registry.ClassesRoot.OpenSubKey(strAppKey + "\\Shell\\Open\\Command");
 				if (rk!=null)
 				{
 					strAppKey = Convert.ToString(rk.GetValue(""));
+					rk.Close();
 					if (""!=strAppKey)
 					{
 						strPath = strAppKey;
@@ -33,10 +38,9 @@ namespace RainbowLibraryCE.Misc
 						strPath = strPath.Replace("\"%1\"","");
 						strPath = strPath.Replace("%1", "");
 						strPath = strPath.Trim();
-						// A quoted path loses its first and last characters; the remaining string
-						// is assumed to end with the closing quote.
+						// A quoted path is taken from between its quotes; arguments after it are dropped.
 						if (strPath.Substring(0,1).CompareTo("\"")==0)
-							strPath = strPath.Substring(1, strPath.Length-2);
+							strPath = strPath.Substring(1).Split('"')[0];
 					}
 				}
 			}

@@ -23,6 +23,7 @@ public class RegistryHelperTests : IDisposable
     [InlineData(".", "viewer.exe %1")]
     [InlineData("", "viewer.exe %1")]
     [InlineData(".", "\"viewer.exe\" \"%1\"")]
+    [InlineData(".", "\"viewer.exe\" /view \"%1\"")]
     public void GetDefaultApplicationReturnsTheOpenCommand(string strDot, string strCommand)
     {
         Register(strCommand);
@@ -32,6 +33,8 @@ public class RegistryHelperTests : IDisposable
     [Fact]
     public void GetDefaultApplicationReturnsEmptyForAnUnregisteredExtension()
     {
+        Assert.Equal("", RegistryHelper.GetDefaultApplication("." + _strName));
+        Registry.ClassesRoot.CreateSubKey("." + _strName).SetValue("Content Type", "text/plain");
         Assert.Equal("", RegistryHelper.GetDefaultApplication("." + _strName));
     }
 }
