@@ -136,7 +136,7 @@ namespace RainbowLibraryCE.Misc
             byte[] si = new byte[ARRAYTOTALSIZE];
             int result = NativeMethods.CreateProcess( ExeName, CmdLine,
                 IntPtr.Zero, IntPtr.Zero, 0, 0, IntPtr.Zero,
-                IntPtr.Zero, (byte[])si, pi);
+                IntPtr.Zero, si, pi);
 
             if (0 == result)
                 return false;
