@@ -29,12 +29,11 @@ namespace RainbowLibraryCE.Misc
             {
                 /// This thread will call the native method repeatedly, so that we can remain on,
                 /// even when the next function below returns.
-                System.Threading.Thread REFRESH_THREAD = new System.Threading.Thread(PokeDeviceToKeepAwake);
-                _refreshThread = REFRESH_THREAD;
+                _refreshThread = new System.Threading.Thread(PokeDeviceToKeepAwake);
                 // A background thread cannot keep the process alive when the application exits
                 // without calling EnableSuspend.
-                REFRESH_THREAD.IsBackground = true;
-                REFRESH_THREAD.Start();
+                _refreshThread.IsBackground = true;
+                _refreshThread.Start();
             }
         }
 
